@@ -59,8 +59,13 @@ namespace MoreModifiers {
                     return false;
 
                 case "Erectile Dysfunction":
-                    Game.OpponentModifiers.ToolGravity *= 3f;
-                    Game.OpponentModifiers.ToolDrift *= 3f;
+                    // The debuff hits the side facing whoever picked it, and nobody when that side is
+                    // missing.
+                    Modifiers target = __instance == Game.OpponentModifiers ? Game.PlayerAvatar?.User?.Modifiers : Game.OpponentModifiers;
+                    if (target != null) {
+                        target.ToolGravity *= 3f;
+                        target.ToolDrift *= 3f;
+                    }
                     MoreModifiersPlugin.ConsumedModifiersThisMatch.Add("Erectile Dysfunction");
                     Debug.Log("Applied custom Erectile Dysfunction modifier to opponent!");
                     return false;

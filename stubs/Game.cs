@@ -29,7 +29,7 @@ public class Avatar {
 
 public static class Game {
     public static Avatar PlayerAvatar, OpponentAvatar;
-    public static Modifiers OpponentModifiers => OpponentAvatar.User.Modifiers;
+    public static Modifiers OpponentModifiers => OpponentAvatar?.User?.Modifiers;
 }
 
 public class LanceAbility {

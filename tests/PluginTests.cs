@@ -77,6 +77,11 @@ public class PluginTests {
     public void ErectileDysfunctionTriplesTheOpponentsToolGravityAndDrift() {
         Pick("Erectile Dysfunction");
         Assert.Equal((3f, 3f, 1f), (opponent.ToolGravity, opponent.ToolDrift, player.ToolGravity));
+        opponent.ApplyModifier(new Modifier { name = "Erectile Dysfunction" });
+        Assert.Equal((3f, 3f, 3f), (opponent.ToolGravity, player.ToolGravity, player.ToolDrift));
+        Game.OpponentAvatar = null;
+        Pick("Erectile Dysfunction");
+        Assert.Equal(3f, player.ToolGravity);
     }
 
     [Fact]
