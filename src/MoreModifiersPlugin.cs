@@ -107,11 +107,11 @@ namespace MoreModifiers {
 
             if (!isUsing) {
                 float currentDistance = traverse.Field("currentRetractDistance").GetValue<float>();
-                float extraMultiplier = MoreModifiersPlugin.ThrustMultiplierBonus - 1.0f;
+                float extraDistance = MoreModifiersPlugin.ThrustMultiplierBonus - 1.0f;
 
                 // Bonus 4 extends the retract distance by 3 units. Only applied when no thrust is
                 // already in progress, so a thrust is not extended twice.
-                traverse.Field("currentRetractDistance").SetValue(currentDistance + extraMultiplier);
+                traverse.Field("currentRetractDistance").SetValue(currentDistance + extraDistance);
             }
         }
     }
